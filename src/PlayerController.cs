@@ -95,22 +95,25 @@ public class PlayerController : MonoBehaviour {
         // Verificando o Jogo Offline/Local
         else if (UI.instance.currentScreen.Equals("OfflineMatch")) {
 
+            // UI looks players up by the PlayerId of their join, not by the Rewired id
+            PlayerMap joined = PlayersAssignment.instance.playersMap.Find(map => map.RewiredPlayerId.Equals(playerId));
+
             if (option1) {
                 Debug.Log("PlayerId do Controller: " + playerId);
 		// Answers are numbered 1 to 4, matching Option1 to Option4.
-		UI.instance.ChoosenAnswer(playerId, 1);                
+		UI.instance.ChoosenAnswer(joined.PlayerId, 1);                
             }
             else if (option2) {
                 Debug.Log("PlayerId do Controller: " + playerId);
-		UI.instance.ChoosenAnswer(playerId, 2);               
+		UI.instance.ChoosenAnswer(joined.PlayerId, 2);               
             }
             else if (option3) {
                 Debug.Log("PlayerId do Controller: " + playerId);
-		UI.instance.ChoosenAnswer(playerId, 3);                
+		UI.instance.ChoosenAnswer(joined.PlayerId, 3);                
             }
             else if (option4) {
                 Debug.Log("PlayerId do Controller: " + playerId);
-		UI.instance.ChoosenAnswer(playerId, 4);                
+		UI.instance.ChoosenAnswer(joined.PlayerId, 4);                
             }
 
         }
