@@ -9,9 +9,7 @@ public enum ServerMatchOperation { Create, Join, Leave, Cancel, Ready, Start, An
 
 public enum ClientMatchOperation { Index, List, Created, Joined, Room, Cancelled, Left, Started, Question, Answer }
 
-/// <summary>
-/// A client's request to the server about its match.
-/// </summary>
+// Pedido de um cliente ao servidor
 public struct ServerMatchMessage : NetworkMessage {
     public ServerMatchOperation operation;
     public Guid matchId;
@@ -19,9 +17,7 @@ public struct ServerMatchMessage : NetworkMessage {
     public int optionId;
 }
 
-/// <summary>
-/// What the server tells a client; only the fields of its operation are set.
-/// </summary>
+// Aviso do servidor a um cliente; só os campos da operação vêm preenchidos
 public struct ClientMatchMessage : NetworkMessage {
     public ClientMatchOperation operation;
     public int playerIndex;
@@ -50,8 +46,6 @@ public class NetworkController : MonoBehaviour {
     public bool isHost;
     public List<PlayerInfo> clientPlayersInfos = new List<PlayerInfo>();
 
-    private Dictionary<Guid, MatchInfo> openMatches = new Dictionary<Guid, MatchInfo>();
-
     // Estado do servidor: os jogadores de cada conexão, as partidas e a pergunta de cada partida
     // iniciada (null enquanto espera a próxima)
     private readonly Dictionary<NetworkConnectionToClient, PlayerInfo> serverPlayersInfos = new Dictionary<NetworkConnectionToClient, PlayerInfo>();
@@ -59,7 +53,6 @@ public class NetworkController : MonoBehaviour {
     private readonly Dictionary<Guid, Question> matchQuestions = new Dictionary<Guid, Question>();
 
     void Awake() {
-
         // Setando o Singleton da classe NetworkController
         if (instance != null && instance != this) {
             Destroy(this);
@@ -71,21 +64,18 @@ public class NetworkController : MonoBehaviour {
     #region Server
 
     public void OnStartServer() {
-
         // As perguntas das partidas online são lidas no servidor
         QuestionsService.ReadData();
         NetworkServer.RegisterHandler<ServerMatchMessage>(OnServerMatchMessage);
     }
 
     public void OnServerReady(NetworkConnectionToClient conn) {
-
         serverPlayersInfos[conn] = new PlayerInfo { playerIndex = playerIndex++ };
         conn.Send(new ClientMatchMessage { operation = ClientMatchOperation.Index, playerIndex = serverPlayersInfos[conn].playerIndex });
         conn.Send(MatchList());
     }
 
     public IEnumerator OnServerDisconnect(NetworkConnectionToClient conn) {
-
         // Quem sai deixa a sua partida; a partida de um host é cancelada
         if (serverPlayersInfos.ContainsKey(conn)) {
             LeaveMatch(conn);
@@ -94,18 +84,12 @@ public class NetworkController : MonoBehaviour {
         yield break;
     }
 
-    public void OnStopServer() {
-
-        serverPlayersInfos.Clear();
-        serverMatches.Clear();
-        matchQuestions.Clear();
-    }
+    public void OnStopServer() { serverMatches.Clear(); }
 
     /// <summary>
     /// Gives the connection's new sub-player the next playerId of its match.
     /// </summary>
     public void AddSubPlayer(NetworkConnectionToClient conn, Guid matchId) {
-
         PlayerInfo player = serverPlayersInfos[conn];
         if (!serverMatches.ContainsKey(matchId) || !player.matchId.Equals(matchId)) return;
 
@@ -115,7 +99,6 @@ public class NetworkController : MonoBehaviour {
     }
 
     void OnServerMatchMessage(NetworkConnectionToClient conn, ServerMatchMessage message) {
-
         PlayerInfo player = serverPlayersInfos[conn];
         bool inMatch = serverMatches.TryGetValue(player.matchId, out MatchInfo match);
 
@@ -155,7 +138,6 @@ public class NetworkController : MonoBehaviour {
     }
 
     void EnterMatch(NetworkConnectionToClient conn, MatchInfo match, bool host) {
-
         serverPlayersInfos[conn] = new PlayerInfo { playerIndex = serverPlayersInfos[conn].playerIndex, matchId = match.matchId, isHost = host };
         match.players++;
         conn.Send(new ClientMatchMessage { operation = host ? ClientMatchOperation.Created : ClientMatchOperation.Joined, matchId = match.matchId });
@@ -164,7 +146,6 @@ public class NetworkController : MonoBehaviour {
     }
 
     void LeaveMatch(NetworkConnectionToClient conn) {
-
         PlayerInfo player = serverPlayersInfos[conn];
         if (!serverMatches.TryGetValue(player.matchId, out MatchInfo match)) return;
 
@@ -184,13 +165,11 @@ public class NetworkController : MonoBehaviour {
     }
 
     void SendQuestion(Guid matchId) {
-
         matchQuestions[matchId] = QuestionsService.GetRandomQuestion();
         SendToMatch(matchId, new ClientMatchMessage { operation = ClientMatchOperation.Question, question = matchQuestions[matchId] });
     }
 
     IEnumerator NextQuestion(Guid matchId) {
-
         yield return new WaitForSeconds(3f);
         if (matchQuestions.ContainsKey(matchId)) SendQuestion(matchId);
     }
@@ -200,7 +179,6 @@ public class NetworkController : MonoBehaviour {
     List<NetworkConnectionToClient> ConnectionsOf(Guid matchId) => serverPlayersInfos.Where(pair => pair.Value.matchId.Equals(matchId)).Select(pair => pair.Key).ToList();
 
     void SendToMatch(Guid matchId, ClientMatchMessage message) {
-
         foreach (NetworkConnectionToClient conn in ConnectionsOf(matchId)) conn.Send(message);
     }
 
@@ -220,10 +198,9 @@ public class NetworkController : MonoBehaviour {
 
     public void OnStartClient() { NetworkClient.RegisterHandler<ClientMatchMessage>(OnClientMatchMessage); }
 
-    public void OnClientConnect() { Debug.Log("Conectado ao servidor"); }
+    public void OnClientConnect() { }
 
     public void OnClientDisconnect() {
-
         // Sem o servidor, volta ao menu principal
         matchId = Guid.Empty;
         isHost = false;
@@ -236,8 +213,6 @@ public class NetworkController : MonoBehaviour {
     public void RequestCreateMatch() { Request(ServerMatchOperation.Create); }
 
     public void RequestJoinMatch(string matchId) {
-
-        // Uma escolha que não é partida não entra em nada
         if (Guid.TryParse(matchId, out Guid id)) {
             NetworkClient.Send(new ServerMatchMessage { operation = ServerMatchOperation.Join, matchId = id });
         }
@@ -255,7 +230,6 @@ public class NetworkController : MonoBehaviour {
     /// Sends the answer of the local controller's player, by its PlayerId in the match.
     /// </summary>
     public void ChoosenAnswer(int rewiredPlayerId, int optionId) {
-
         PlayerMap player = PlayersAssignment.instance.playersMap.FirstOrDefault(map => map.RewiredPlayerId.Equals(rewiredPlayerId));
         if (player != null) {
             NetworkClient.Send(new ServerMatchMessage { operation = ServerMatchOperation.Answer, playerId = player.PlayerId, optionId = optionId });
@@ -265,14 +239,12 @@ public class NetworkController : MonoBehaviour {
     void Request(ServerMatchOperation operation) { NetworkClient.Send(new ServerMatchMessage { operation = operation }); }
 
     void OnClientMatchMessage(ClientMatchMessage message) {
-
         switch (message.operation) {
             case ClientMatchOperation.Index:
                 playerIndex = message.playerIndex;
                 break;
             case ClientMatchOperation.List:
-                openMatches = message.openMatches;
-                UI.instance.RefreshMatchList(openMatches);
+                UI.instance.RefreshMatchList(message.openMatches);
                 break;
             case ClientMatchOperation.Created:
             case ClientMatchOperation.Joined:
@@ -313,7 +285,6 @@ public class NetworkController : MonoBehaviour {
     /// of its joins in the lobby, in order, the others -1.
     /// </summary>
     void SetRoster() {
-
         List<PlayerMap> joins = PlayersAssignment.instance.playersMap;
         int own = 0;
         PlayersAssignment.instance.playersMap = clientPlayersInfos
