@@ -24,13 +24,18 @@ public class OnlineTests : IDisposable
         foreach (Game game in new[] { host, guest, server }) game.Dispose();
     }
 
+    static void Create(Game game)
+    {
+        game.Do("click MultiplayerButton");
+        game.Until("Row0:");
+        game.Do("click CreateButton");
+        game.Until("ReadyButton");
+    }
+
     /// <summary>The host creates a match and the guest joins it from the list.</summary>
     void Lobby()
     {
-        host.Do("click MultiplayerButton");
-        host.Until("Row0: Não há");
-        host.Do("click CreateButton");
-        host.Until("ReadyButton");
+        Create(host);
         guest.Do("click MultiplayerButton");
         guest.Until("| 1 | 8");
         guest.Do("select 0", "click EnterButton");
@@ -75,10 +80,6 @@ public class OnlineTests : IDisposable
     public void EveryoneSeesTheSameQuestionAndTheFirstAnswer()
     {
         Lobby();
-        using Game late = Client();
-        late.Do("click MultiplayerButton");
-        late.Until("| 2 | 8");
-        late.Do("select 0");
         host.Do("press 0 JoinGame");
         guest.Until("Player 1 conectado");
         guest.Do("press 2 JoinGame", "click ReadyButton");
@@ -88,8 +89,6 @@ public class OnlineTests : IDisposable
         string question = host.Until("LabelQuestion");
         Assert.Equal(2, Regex.Matches(question, "RankingTop").Count);
         Assert.Equal(question, guest.Until("LabelQuestion"));
-        late.Do("click EnterButton", "wait 0.5");
-        Assert.Contains("CreateButton", late.Show());
 
         guest.Do("press 2 Option1");
         string answered = guest.Until("(Player2)");
@@ -98,6 +97,29 @@ public class OnlineTests : IDisposable
         Assert.Matches(@"RankingTop\d: Player2: (500|-250) pontos", answered);
         Assert.Equal(4, Regex.Matches(host.Until("[white]\nLabel Answer2"), @"\[white\]").Count);
         Assert.Equal(host.Show(), guest.Show());
+    }
+
+    [Fact]
+    public void ACancelledOrStartedMatchJoinsNobody()
+    {
+        using Game other = Client();
+        Create(other);
+        Create(host);
+        guest.Do("click MultiplayerButton");
+        guest.Until("Row1:");
+        guest.Do("select 1");
+        host.Do("click ExitButton");
+        host.Until("Row0:");
+        host.Do("click CreateButton", "wait 0.5");
+        guest.Do("wait 0.5");
+        guest.Until("Row1:");
+        guest.Do("click EnterButton", "select 0");
+        other.Do("click ReadyButton");
+        other.Until("Button StartButton: Iniciar\n");
+        other.Do("click StartButton");
+        other.Until("LabelQuestion");
+        guest.Do("click EnterButton", "wait 0.5");
+        Assert.DoesNotContain("Row1", guest.Until("CreateButton", "Row0:"));
     }
 
     [Fact]
