@@ -117,8 +117,6 @@ public static class Program
             case "show":
                 Console.WriteLine(Show(root));
                 break;
-            case "":
-                break;
             default:
                 Console.WriteLine("Unknown command: " + command[0]);
                 break;
@@ -140,5 +138,5 @@ public static class Program
         return screen.Append("== end ==").ToString();
     }
 
-    static string ColourName(Color c) => c.a == 0 ? "" : c.r == 1 && c.g == 1 ? " [white]" : c.g == 1 ? " [green]" : c.r == 1 ? " [red]" : $" [{c.r} {c.g} {c.b}]";
+    static string ColourName(Color c) => c.a == 0 ? "" : c.r == 1 && c.g == 1 ? " [white]" : c.g == 1 ? " [green]" : " [red]";
 }

@@ -1,7 +1,5 @@
 using System;
-using System.Linq;
 using System.Text.RegularExpressions;
-using System.Threading;
 using Xunit;
 
 public class OnlineTests : IDisposable
