@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -6,6 +8,7 @@ public class OnlineTests : IDisposable
 {
     readonly string port = Game.FreePort().ToString();
     readonly Game server, host, guest;
+    readonly List<Game> clients = new List<Game>();
 
     public OnlineTests()
     {
@@ -15,12 +18,13 @@ public class OnlineTests : IDisposable
         guest = Client();
     }
 
-    Game Client() => new Game("--port", port);
-
-    public void Dispose()
+    Game Client()
     {
-        foreach (Game game in new[] { host, guest, server }) game.Dispose();
+        clients.Add(new Game("--port", port));
+        return clients[^1];
     }
+
+    public void Dispose() => clients.Append(server).ToList().ForEach(game => game.Dispose());
 
     static void Create(Game game)
     {
@@ -100,7 +104,7 @@ public class OnlineTests : IDisposable
     [Fact]
     public void ACancelledOrStartedMatchJoinsNobody()
     {
-        using Game other = Client();
+        Game other = Client();
         Create(other);
         Create(host);
         guest.Do("click MultiplayerButton");
@@ -118,6 +122,20 @@ public class OnlineTests : IDisposable
         other.Until("LabelQuestion");
         guest.Do("click EnterButton", "wait 0.5");
         Assert.DoesNotContain("Row1", guest.Until("CreateButton", "Row0:"));
+    }
+
+    [Fact]
+    public void AFullMatchJoinsNobody()
+    {
+        Lobby();
+        Game[] others = { Client(), Client(), Client(), Client(), Client(), Client(), Client() };
+        foreach (Game other in others)
+        {
+            other.Do("click MultiplayerButton");
+            other.Until("| 8");
+            other.Do("select 0", "click EnterButton", "wait 0.5");
+            other.Until(other == others[6] ? "CreateButton" : "ReadyButton");
+        }
     }
 
     [Fact]
