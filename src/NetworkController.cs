@@ -200,13 +200,8 @@ public class NetworkController : MonoBehaviour {
 
     public void OnClientConnect() { }
 
-    public void OnClientDisconnect() {
-        // Sem o servidor, volta ao menu principal
-        matchId = Guid.Empty;
-        isHost = false;
-        clientPlayersInfos.Clear();
-        UI.instance.ChangeScreen("MainMenu");
-    }
+    // Sem o servidor, volta ao menu principal
+    public void OnClientDisconnect() { LeaveRoom("MainMenu"); }
 
     public void OnStopClient() { PlayerManager = null; }
 
@@ -260,10 +255,7 @@ public class NetworkController : MonoBehaviour {
                 break;
             case ClientMatchOperation.Cancelled:
             case ClientMatchOperation.Left:
-                matchId = Guid.Empty;
-                isHost = false;
-                clientPlayersInfos.Clear();
-                UI.instance.ChangeScreen("Multiplayer");
+                LeaveRoom("Multiplayer");
                 break;
             case ClientMatchOperation.Started:
                 clientPlayersInfos = message.playersInfos;
@@ -278,6 +270,13 @@ public class NetworkController : MonoBehaviour {
                 UI.instance.ChoosenAnswer(message.playerId, message.optionId);
                 break;
         }
+    }
+
+    void LeaveRoom(string screen) {
+        matchId = Guid.Empty;
+        isHost = false;
+        clientPlayersInfos.Clear();
+        UI.instance.ChangeScreen(screen);
     }
 
     /// <summary>
