@@ -96,7 +96,6 @@ public static class Program
     /// <summary>Runs one typed command; returns the game time until which the next one waits.</summary>
     static float Execute(VisualElement root, string[] command)
     {
-        var list = root.Q<MultiColumnListView>("MatchesListView");
         switch (command[0])
         {
             case "click":
@@ -106,6 +105,7 @@ public static class Program
                 button?.SendEvent(new ClickEvent());
                 break;
             case "select":
+                var list = root.Q<MultiColumnListView>("MatchesListView");
                 list.selectedIndex = int.Parse(command[1]);
                 list.SendEvent(new ClickEvent());
                 break;

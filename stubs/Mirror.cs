@@ -116,7 +116,7 @@ namespace Mirror
         internal static readonly HashSet<NetworkConnectionToClient> connections = new HashSet<NetworkConnectionToClient>();
 
         public static void RegisterHandler<T>(Action<NetworkConnectionToClient, T> handler) where T : struct, NetworkMessage =>
-            handlers[typeof(T).Name] = (conn, json) => NetworkConnection.Handler<T>(message => handler(conn, message))(json);
+            handlers[typeof(T).Name] = (conn, json) => handler(conn, JsonSerializer.Deserialize<T>(json, NetworkConnection.options));
 
         /// <summary>Spawns the object on the server, owned by the connection.</summary>
         public static void Spawn(GameObject obj, NetworkConnectionToClient ownerConnection)
