@@ -297,7 +297,7 @@ public class UI : MonoBehaviour
     {
         ListViewMatch selectedMatch = matchesListView.selectedItem as ListViewMatch;
 
-        if (selectedMatch != null)
+        if (selectedMatch != null && Guid.TryParse(selectedMatch.Id, out _))
         {
             this.selectedMatch = selectedMatch.Id;
             multiplayerContainer.Q<Button>("EnterButton").SetEnabled(true);
@@ -510,6 +510,10 @@ public class UI : MonoBehaviour
     public void UpdateRoom()
     {
         Debug.Log($"Eu: {NetworkController.instance.playerIndex}");
+        for (int slot = 1; slot <= 8; slot++)
+        {
+            lobbyContainer.Q<Label>($"Player{slot}Label").text = "Vazio";
+        }
         foreach (PlayerInfo player in NetworkController.instance.clientPlayersInfos)
         {
             Debug.Log($"Player {player.playerIndex}: {player.ready}");
@@ -564,6 +568,12 @@ public class UI : MonoBehaviour
                     CurrentPlayers = match.players.ToString(),
                     MaxPlayers = match.maxPlayers.ToString()
                 });
+            }
+
+            if (!openMatches.Keys.Any(id => id.ToString().Equals(selectedMatch)))
+            {
+                selectedMatch = string.Empty;
+                multiplayerContainer.Q<Button>("EnterButton").SetEnabled(false);
             }
         }
 
