@@ -88,9 +88,9 @@ public class OnlineTests : IDisposable
         host.Do("click ReadyButton");
         host.Until("Player 2 conectado", "Button StartButton: Iniciar\n");
         host.Do("click StartButton");
-        string question = host.Until("LabelQuestion");
+        string question = host.Until("Answer1: Y:");
         Assert.Equal(2, Regex.Matches(question, "RankingTop").Count);
-        Assert.Equal(question, guest.Until("LabelQuestion"));
+        Assert.Equal(question, guest.Until("Answer1: Y:"));
 
         guest.Do("press 2 Option1");
         string answered = guest.Until("(Player2)");
