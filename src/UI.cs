@@ -553,10 +553,6 @@ public class UI : MonoBehaviour
                 CurrentPlayers = string.Empty,
                 MaxPlayers = string.Empty
             });
-
-            selectedMatch = string.Empty;
-
-            multiplayerContainer.Q<Button>("EnterButton").SetEnabled(false);
         }
         else
         {
@@ -569,12 +565,13 @@ public class UI : MonoBehaviour
                     MaxPlayers = match.maxPlayers.ToString()
                 });
             }
+        }
 
-            if (!openMatches.Keys.Any(id => id.ToString().Equals(selectedMatch)))
-            {
-                selectedMatch = string.Empty;
-                multiplayerContainer.Q<Button>("EnterButton").SetEnabled(false);
-            }
+        // Uma seleção cuja partida saiu da lista não entra mais
+        if (!openMatches.Keys.Any(id => id.ToString().Equals(selectedMatch)))
+        {
+            selectedMatch = string.Empty;
+            multiplayerContainer.Q<Button>("EnterButton").SetEnabled(false);
         }
 
         matchesListView.itemsSource = matchesListViewData;
