@@ -96,8 +96,6 @@ namespace Mirror
         }
 
         internal void Disconnect() => client.Close();
-
-        internal static Action<string> Handler<T>(Action<T> handler) => json => handler(JsonSerializer.Deserialize<T>(json, options));
     }
 
     public class NetworkConnectionToClient : NetworkConnection
@@ -139,7 +137,7 @@ namespace Mirror
         internal static NetworkConnection connection;
         internal static readonly Dictionary<string, Action<string>> handlers = new Dictionary<string, Action<string>>();
 
-        public static void RegisterHandler<T>(Action<T> handler) where T : struct, NetworkMessage => handlers[typeof(T).Name] = NetworkConnection.Handler(handler);
+        public static void RegisterHandler<T>(Action<T> handler) where T : struct, NetworkMessage => handlers[typeof(T).Name] = json => handler(JsonSerializer.Deserialize<T>(json, NetworkConnection.options));
 
         public static void Send<T>(T message) where T : struct, NetworkMessage => connection?.Send(message);
     }
@@ -233,8 +231,7 @@ namespace Mirror
             foreach (NetworkBehaviour behaviour in obj.components.OfType<NetworkBehaviour>())
             {
                 var method = behaviour.GetType().GetMethod(message.method);
-                var args = message.args;
-                method?.Invoke(behaviour, method.GetParameters().Select((p, i) => JsonSerializer.Deserialize(args[i], p.ParameterType)).ToArray());
+                method?.Invoke(behaviour, method.GetParameters().Select((p, i) => JsonSerializer.Deserialize(message.args[i], p.ParameterType)).ToArray());
             }
         }
 
